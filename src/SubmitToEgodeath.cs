@@ -7,7 +7,6 @@ using System;
 using System.Security.Permissions;
 using System.Security;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using SubmitToEgodeath.Hooks;
 
 #pragma warning disable CS0618 // Type or member is obsolete
