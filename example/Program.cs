@@ -60,7 +60,7 @@ namespace Example
 		{
 			Host.LoadPlugin();
 
-			var survivor = Host.MakeSurvivor(12f, 5f, 80f, 100f);
+			var survivor = Host.MakeSurvivor(12f, 5f, 99f, 100f);
 			var inventory = survivor.body.inventory;
 			inventory.GiveItem(DLC1Content.Items.LunarSun, 2);
 			inventory.GiveItem(ItemCatalog.Define("Syringe", ItemTier.Tier1), 3);
@@ -88,7 +88,6 @@ namespace Example
 			}
 
 			var health = survivor.body.healthComponent;
-			health.health = 99f;
 			Console.WriteLine($"\nBefore the hits: health {health.health}/{health.fullHealth}, barrier {health.barrier}");
 			var events = new GameObject("GlobalEventManager").AddComponent<GlobalEventManager>();
 			var enemy = new GameObject("Enemy");

@@ -91,6 +91,6 @@ namespace UnityEngine
 	{
 		private static readonly System.Random generator = new System.Random();
 
-		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)generator.NextDouble() * (maxInclusive - minInclusive);
+		public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
 	}
 }
