@@ -167,6 +167,11 @@ namespace Tests
 			Hit(survivor, 100f, true);
 			Assert.Equal(100f, health.health);
 			Assert.Equal(0.5f, health.barrier, 3);
+
+			// From a thousand copies on, the share stays at 99.9% of the damage.
+			survivor.body.inventory.GiveItem(DLC1Content.Items.LunarSun, 1990);
+			Hit(survivor, 100f, true);
+			Assert.Equal(100.4f, health.barrier, 3);
 		}
 
 		[Fact]

@@ -166,7 +166,7 @@ namespace SubmitToEgodeath.Hooks
 
 					float fullHp = body.healthComponent.fullHealth;
 					// Example: 50 copies give 0.05, so 5% of bomb damage is returned as healing.
-					float healPercent = Mathf.Min(count / 1000f, 99.9f);
+					float healPercent = Mathf.Min(count / 1000f, 0.999f);
 
 					float heal = damageInfo.damage * healPercent;
 
