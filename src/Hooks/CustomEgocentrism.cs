@@ -199,27 +199,27 @@ namespace SubmitToEgodeath.Hooks
 
 			float luck = body.master ? body.master.luck : 0f;
 			// One extra roll per whole point of luck, rounded up.
-			int num = Mathf.CeilToInt(Mathf.Abs(luck));
-			float num2 = UnityEngine.Random.Range(0f, 100f);
-			float num3 = num2;
-			for (int i = 0; i < num; i++)
+			int extraRolls = Mathf.CeilToInt(Mathf.Abs(luck));
+			float roll = UnityEngine.Random.Range(0f, 100f);
+			float firstRoll = roll;
+			for (int i = 0; i < extraRolls; i++)
 			{
-				float value = UnityEngine.Random.Range(0f, 100f);
+				float reroll = UnityEngine.Random.Range(0f, 100f);
 				// Positive luck keeps the lowest roll and negative luck the highest. A lower roll
 				// means a crit is more likely.
 				if (luck > 0f)
 				{
-					num2 = Mathf.Min(num2, value);
+					roll = Mathf.Min(roll, reroll);
 				}
 				else
 				{
-					num2 = Mathf.Max(num2, value);
+					roll = Mathf.Max(roll, reroll);
 				}
 			}
-			if (num2 <= chance)
+			if (roll <= chance)
 			{
 				// wasLucky is set only when the first roll alone would have missed.
-				if (num3 > chance && body.master)
+				if (firstRoll > chance && body.master)
 				{
 					body.wasLucky = true;
 				}
