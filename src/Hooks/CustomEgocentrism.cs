@@ -103,8 +103,8 @@ namespace SubmitToEgodeath.Hooks
 					{
 						// The list is rebuilt and resorted every pass because the previous pass
 						// changed the inventory.
-						var item = body.inventory.itemAcquisitionOrder.ToList(); //i HATE linq :(
-						item.Sort((ItemIndex index1, ItemIndex index2) =>
+						var items = body.inventory.itemAcquisitionOrder.ToList(); //i HATE linq :(
+						items.Sort((ItemIndex index1, ItemIndex index2) =>
 						{
 							// Tiers missing from the list return -1 and therefore sort ahead of
 							// all listed tiers.
@@ -122,7 +122,7 @@ namespace SubmitToEgodeath.Hooks
 
 						ItemIndex itemIndex = ItemIndex.None;
 
-						foreach (var testItem in item)
+						foreach (var testItem in items)
 						{
 							if (testItem == DLC1Content.Items.LunarSun.itemIndex)
 								continue;
