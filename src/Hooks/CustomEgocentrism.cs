@@ -166,9 +166,9 @@ namespace SubmitToEgodeath.Hooks
 
 					float fullHp = body.healthComponent.fullHealth;
 					// Example: 50 copies give 0.05, so 5% of bomb damage is returned as healing.
-					float healPercent = Mathf.Min(count / 1000f, 0.999f);
+					float healFraction = Mathf.Min(count / 1000f, 0.999f);
 
-					float heal = damageInfo.damage * healPercent;
+					float heal = damageInfo.damage * healFraction;
 
 					float barrier = 0f;
 
